@@ -680,7 +680,7 @@ namespace FalseToothWebBrowser
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(returnValue);
 
-                CardPrintForm cpf = new CardPrintForm(doc);
+                BatchCardPrintForm cpf = new BatchCardPrintForm(doc);
                 cpf.ShowDialog();
             }
         }
