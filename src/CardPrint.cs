@@ -49,7 +49,7 @@ namespace FalseToothWebBrowser
                     {
                         continue; //定位十字线不打印
                     }
-                    Rectangle rect = new Rectangle(txtb.Left, txtb.Top, txtb.Width, txtb.Height);
+                    RectangleF rect = InPoints(e.Graphics, txtb.Bounds);
                     StringFormat format = new StringFormat();
                     if (txtb.TextAlign == HorizontalAlignment.Center)
                     {
@@ -62,11 +62,18 @@ namespace FalseToothWebBrowser
                     e.Graphics.DrawString(txtb.Text, txtb.Font, Brushes.Black, rect, format);
                     if (txtb.BorderStyle == BorderStyle.FixedSingle)
                     {
-                        e.Graphics.DrawRectangle(Pens.Black, rect);
+                        e.Graphics.DrawRectangle(Pens.Black, rect.X, rect.Y, rect.Width, rect.Height);
                     }
                 }
             };
             return pd;
+        }
+
+        //改用磅为单位画，位置和大小按 1/100 英寸折算（Mono 在默认单位下会把文字画到别处）
+        internal static RectangleF InPoints(Graphics g, Rectangle rect)
+        {
+            g.PageUnit = GraphicsUnit.Point;
+            return new RectangleF(rect.X * 0.72f, rect.Y * 0.72f, rect.Width * 0.72f, rect.Height * 0.72f);
         }
     }
 

@@ -54,7 +54,7 @@ namespace FalseToothWebBrowser
 
         private void printDocument_PrintPage(object sender, PrintPageEventArgs e)
         {
-            e.Graphics.DrawString((string)receipts[printIndex], receiptBox.Font, System.Drawing.Brushes.Black, e.MarginBounds);
+            e.Graphics.DrawString((string)receipts[printIndex], receiptBox.Font, System.Drawing.Brushes.Black, CardPrint.InPoints(e.Graphics, e.MarginBounds));
             printIndex++;
             e.HasMorePages = printIndex < receipts.Count;
         }
