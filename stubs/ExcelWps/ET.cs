@@ -51,31 +51,16 @@ namespace ET
         public _Workbook(string fileName)
         {
             this.fileName = fileName;
-            Worksheets = new Sheets(fileName);
+            Worksheets = new ExcelWps.Sheets("WPS", fileName);
         }
 
-        public Sheets Worksheets { get; private set; }
+        public ExcelWps.Sheets Worksheets { get; private set; }
 
         public void PrintOut(object From, object To, object Copies, object Preview, object ActivePrinter,
             object PrintToFile, object Collate, object PrToFileName, object IgnorePrintAreas, object ActivePage,
             int NumberOfPages, int RightFlag, int BottomFlag, bool ST, ETPaperTray PaperTray, bool Radio, ETPaperOrder PaperOrder)
         {
             ExcelWps.StandIn.PrintOut("WPS", fileName, ActivePrinter);
-        }
-    }
-
-    public class Sheets
-    {
-        private readonly string fileName;
-
-        public Sheets(string fileName)
-        {
-            this.fileName = fileName;
-        }
-
-        public void PrintPreview(object EnableChanges)
-        {
-            ExcelWps.StandIn.PrintPreview("WPS", fileName);
         }
     }
 }

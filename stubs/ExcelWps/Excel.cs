@@ -43,30 +43,15 @@ namespace Excel
         public Workbook(string fileName)
         {
             this.fileName = fileName;
-            Worksheets = new Sheets(fileName);
+            Worksheets = new ExcelWps.Sheets("Excel", fileName);
         }
 
-        public Sheets Worksheets { get; private set; }
+        public ExcelWps.Sheets Worksheets { get; private set; }
 
         public void PrintOut(object From, object To, object Copies, object Preview, object ActivePrinter,
             object PrintToFile, object Collate, object PrToFileName)
         {
             ExcelWps.StandIn.PrintOut("Excel", fileName, ActivePrinter);
-        }
-    }
-
-    public class Sheets
-    {
-        private readonly string fileName;
-
-        public Sheets(string fileName)
-        {
-            this.fileName = fileName;
-        }
-
-        public void PrintPreview(object EnableChanges)
-        {
-            ExcelWps.StandIn.PrintPreview("Excel", fileName);
         }
     }
 }

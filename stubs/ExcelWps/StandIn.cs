@@ -21,8 +21,21 @@ namespace ExcelWps
         {
             Console.WriteLine(program + " PrintOut: " + fileName + " -> " + (printer is string ? printer : "默认打印机"));
         }
+    }
 
-        public static void PrintPreview(string program, string fileName)
+    //工作表集合：打印预览
+    public class Sheets
+    {
+        private readonly string program;
+        private readonly string fileName;
+
+        public Sheets(string program, string fileName)
+        {
+            this.program = program;
+            this.fileName = fileName;
+        }
+
+        public void PrintPreview(object EnableChanges)
         {
             Console.WriteLine(program + " PrintPreview: " + fileName);
         }
