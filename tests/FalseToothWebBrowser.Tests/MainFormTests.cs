@@ -27,16 +27,24 @@ namespace FalseToothWebBrowser.Tests
             return main;
         }
 
-        private static void Quit(MainForm main)
+        // The tray icon's menu item: 设置 or 退出.
+        private static ToolStripItem Tray(MainForm main, string text)
         {
             ContextMenuStrip menu = (ContextMenuStrip)typeof(MainForm).GetField("notifyIconMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+            return menu.Items.Cast<ToolStripItem>().Single(i => i.Text == text);
+        }
+
+        private static void Quit(MainForm main)
+        {
             List<string> said = new List<string>();
             using (Ui.Answer(said, DialogResult.Yes))
             {
-                menu.Items[1].PerformClick();
+                Tray(main, "退出").PerformClick();
                 Ui.WaitFor(() => main.IsDisposed);
             }
             Assert.Equal(new[] { "确认退出系统？" }, said);
+            // Mono's NotifyIcon does not join the form's components, so it is not disposed with the form.
+            ((NotifyIcon)typeof(MainForm).GetField("notifyIcon", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main)).Dispose();
         }
 
         // Each test starts as a first run: no settings saved yet.
@@ -109,7 +117,6 @@ namespace FalseToothWebBrowser.Tests
             Settings.Default.Save();
             List<object> shown = new List<object>();
             MainForm main = OpenMain(true, dialog => { });
-            ContextMenuStrip menu = (ContextMenuStrip)typeof(MainForm).GetField("notifyIconMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
             using (Ui.OnDialog(dialog =>
             {
                 shown.Add(dialog.Text);
@@ -122,7 +129,7 @@ namespace FalseToothWebBrowser.Tests
                 Ui.Find<Button>(dialog, "saveBut").PerformClick();
             }))
             {
-                menu.Items[0].PerformClick();
+                Tray(main, "设置").PerformClick();
             }
 
             Assert.Equal(new object[] { "客户端设置", "http://127.0.0.1:8080/erp", true, "1 网页打印" }, shown);
