@@ -27,10 +27,15 @@ namespace FalseToothWebBrowser.Tests
             return main;
         }
 
+        private static object Private(MainForm main, string field)
+        {
+            return typeof(MainForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+        }
+
         // The tray icon's menu item: 设置 or 退出.
         private static ToolStripItem Tray(MainForm main, string text)
         {
-            ContextMenuStrip menu = (ContextMenuStrip)typeof(MainForm).GetField("notifyIconMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+            ContextMenuStrip menu = (ContextMenuStrip)Private(main, "notifyIconMenu");
             return menu.Items.Cast<ToolStripItem>().Single(i => i.Text == text);
         }
 
@@ -44,7 +49,7 @@ namespace FalseToothWebBrowser.Tests
             }
             Assert.Equal(new[] { "确认退出系统？" }, said);
             // Mono's NotifyIcon does not join the form's components, so it is not disposed with the form.
-            ((NotifyIcon)typeof(MainForm).GetField("notifyIcon", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main)).Dispose();
+            ((NotifyIcon)Private(main, "notifyIcon")).Dispose();
         }
 
         // Each test starts as a first run: no settings saved yet.
@@ -85,7 +90,7 @@ namespace FalseToothWebBrowser.Tests
             Assert.True(saved.firstRun);
             Assert.Equal("http://127.0.0.1:9/erp/", saved.connUrl);
             Assert.Equal("3", saved.dBillPrintType);
-            Assert.Equal("http://127.0.0.1:9/erp/clientLogin.jsp", typeof(MainForm).GetField("ip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main));
+            Assert.Equal("http://127.0.0.1:9/erp/clientLogin.jsp", Private(main, "ip"));
             Assert.Equal(800, ((SizeObject)MainForm.sizeMap["sellSendGoodsBillAction.do?act=view"]).width);
             Quit(main);
         }
