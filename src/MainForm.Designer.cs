@@ -9,6 +9,7 @@ namespace FalseToothWebBrowser
             if (disposing && (components != null))
             {
                 components.Dispose();
+                notifyIcon.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -42,14 +42,15 @@ namespace FalseToothWebBrowser.Tests
         private static void Quit(MainForm main)
         {
             List<string> said = new List<string>();
+            bool trayIconGone = false;
+            ((NotifyIcon)Private(main, "notifyIcon")).Disposed += (sender, e) => trayIconGone = true;
             using (Ui.Answer(said, DialogResult.Yes))
             {
                 Tray(main, "退出").PerformClick();
                 Ui.WaitFor(() => main.IsDisposed);
             }
             Assert.Equal(new[] { "确认退出系统？" }, said);
-            // Mono's NotifyIcon does not join the form's components, so it is not disposed with the form.
-            ((NotifyIcon)Private(main, "notifyIcon")).Dispose();
+            Assert.True(trayIconGone);
         }
 
         // Each test starts as a first run: no settings saved yet.
