@@ -161,9 +161,12 @@ namespace FalseToothWebBrowser
             // Refresh wipes the earlier lines; CreateGraphics drawing is not kept on repaint,
             // which is why placeTimer calls this again every 200 ms.
             placePicture.Refresh();
-            Graphics g = placePicture.CreateGraphics();
-            g.DrawLine(new Pen(Color.Black), new Point(0, height / 2), new Point(width, height / 2));
-            g.DrawLine(new Pen(Color.Black), new Point(width / 2, 0), new Point(width / 2, height));
+            using (Graphics g = placePicture.CreateGraphics())
+            using (Pen pen = new Pen(Color.Black))
+            {
+                g.DrawLine(pen, new Point(0, height / 2), new Point(width, height / 2));
+                g.DrawLine(pen, new Point(width / 2, 0), new Point(width / 2, height));
+            }
         }
         private void placeTimer_Tick(object sender, EventArgs e)
         {
@@ -260,6 +263,10 @@ namespace FalseToothWebBrowser
      ((ListItem)templateBox.SelectedItem).Name + " 卡片\n\n完毕后按 '确定' 开始打印...\n";
                 if (MessageBox.Show(msg, "提醒 ", MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.OK)
                 {
+                    // The first layout may already be shown and paged on, when no change event
+                    // resets currPage, so the run is put back on its first card.
+                    currPage = 0;
+                    this.cardsBox.SelectedIndex = currPage;
                     // allPrintIndex holds the templateBox index of the layout being printed now.
                     this.allPrintIndex = 1;
                     this.printTimer.Enabled = true;
@@ -709,6 +716,7 @@ namespace FalseToothWebBrowser
             ListItem cli = (ListItem)this.changeTemplateBox.SelectedItem;
             // The card is redrawn with the chosen layout before the change is stored on the card.
             paintCard(li.ID, cli.ID);
+            object oldId = null;
             foreach (Hashtable ht in cardList)
             {
                 if (ht["cardId"].Equals(li.ID))
@@ -716,9 +724,33 @@ namespace FalseToothWebBrowser
                     // Storing the new layout on the card makes later repaints and batch prints use
                     // it; this changes only the loaded card data, and the per-layout counts in the
                     // label are not recounted.
+                    oldId = ht["cardTemplateId"];
                     ht["cardTemplateId"] = cli.ID;
                     break;
                 }
+            }
+            // templateBox keeps listing only the layouts that cards use: printing all then reaches
+            // a layout that no card had at load, and meets no layout left without a card.
+            ListItem oldItem = null, newItem = null;
+            foreach (ListItem item in templateBox.Items)
+            {
+                if (item.ID.Equals(oldId)) oldItem = item;
+                if (item.ID.Equals(cli.ID)) newItem = item;
+            }
+            if (newItem == null)
+            {
+                templateBox.Items.Add(new ListItem(cli.ID, cli.Name));
+            }
+            foreach (Hashtable ht in cardList)
+            {
+                if (ht["cardTemplateId"].Equals(oldId)) return;
+            }
+            if (oldItem != null)
+            {
+                // The layout shown cannot simply vanish from under the list; the view goes back
+                // to all cards first.
+                if (templateBox.SelectedItem == oldItem) templateBox.SelectedIndex = 0;
+                templateBox.Items.Remove(oldItem);
             }
         }
 

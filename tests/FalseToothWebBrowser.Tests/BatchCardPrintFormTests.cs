@@ -243,6 +243,52 @@ namespace FalseToothWebBrowser.Tests
         }
 
         [Fact]
+        public void PrintingAllStartsAtTheFirstCardOfTheLayoutShown()
+        {
+            using (new Erp())
+            {
+                BatchCardPrintForm form = Open(ThreeCards);
+                Layouts(form).SelectedIndex = 1;
+                Ui.Tool(form, "下一张").PerformClick();
+                string[] pdfs;
+                using (Ui.Answer(said))
+                {
+                    pdfs = Pdf.Printed(() => Ui.Tool(form, "打印全部").PerformClick(), 3);
+                    Ui.WaitFor(() => said.Count == 3);
+                }
+                Assert.Equal(new[] { "G001", "G003", "G002" }, pdfs.Select(p => new[] { "G001", "G002", "G003" }.Single(Pdf.Pages(p)[0].Contains)));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void PrintingAllFollowsTheLayoutsCardsWereChangedTo()
+        {
+            using (new Erp())
+            {
+                BatchCardPrintForm form = Open(Erp.Cards(new[] { "c1", "1", "12", "G001" }, new[] { "c3", "1", "15", "G003" }));
+                ComboBox change = Ui.Find<ComboBox>(form, "changeTemplateBox");
+                Layouts(form).SelectedIndex = 1;
+                change.SelectedIndex = 1;
+                Cards(form).SelectedIndex = 1;
+                change.SelectedIndex = 1;
+                Assert.Equal(new[] { "全部", "B" }, Layouts(form).Items.Cast<ListItem>().Select(i => i.Name));
+                Assert.Equal(0, Layouts(form).SelectedIndex);
+                string[] pdfs;
+                using (Ui.Answer(said))
+                {
+                    pdfs = Pdf.Printed(() => Ui.Tool(form, "打印全部").PerformClick(), 2);
+                    Ui.WaitFor(() => said.Count == 2);
+                }
+                Assert.StartsWith("往打印机放入 2 张 B 卡片", said[0]);
+                Assert.Equal("全部操作已完成，一共打印 2 张卡片！", said[1]);
+                Assert.Contains("lt-c1", Pdf.Pages(pdfs[0])[0]);
+                Assert.Contains("lt-c3", Pdf.Pages(pdfs[1])[0]);
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void TheShownCardPrintsWhenTheServerIsGone()
         {
             Erp erp = new Erp();
