@@ -360,9 +360,15 @@ namespace FalseToothWebBrowser
         //设置窗口大小
         private void setSize(SonForm form, string url)
         {
+            //地址可能含有几个键（如报表和它的统计图），取最长的那个
+            string longest = "";
             foreach (string con in sizeMap.Keys)
             {
-                if (url.IndexOf(con) > 0)
+                if (url.IndexOf(con) > 0 && con.Length > longest.Length) longest = con;
+            }
+            foreach (string con in sizeMap.Keys)
+            {
+                if (url.IndexOf(con) > 0 && con == longest)
                 {
                     SizeObject so = (SizeObject)sizeMap[con];
                     form.Width = so.width;
@@ -416,6 +422,7 @@ namespace FalseToothWebBrowser
             HtmlElement clientSettingBut = webBrowser.Document.GetElementById("clientSettingBtn");
             if (clientSettingBut != null)
             {
+                webBrowser.Document.Window.Unload += new HtmlElementEventHandler(this.clientSettingBtnDocument_Unload);
                 if (!clientSettingBtnAdded)
                 {
                     clientSettingBut.Click += new HtmlElementEventHandler(clientSettingBtn_Click);
@@ -643,6 +650,11 @@ namespace FalseToothWebBrowser
         private void aboutButDocument_Unload(object sender, HtmlElementEventArgs e)
         {
             aboutButAdded = false;
+        }
+
+        private void clientSettingBtnDocument_Unload(object sender, HtmlElementEventArgs e)
+        {
+            clientSettingBtnAdded = false;
         }
 
         //收据打印按钮点击事件
@@ -1061,7 +1073,15 @@ namespace FalseToothWebBrowser
             string localFileName = Application.StartupPath + "/" + DateTime.Now.Ticks.ToString() + ".xls";
             byte[] myDataBuffer;
             WebClient webClient = new WebClient();
-            myDataBuffer = webClient.DownloadData(connUrl);
+            try
+            {
+                myDataBuffer = webClient.DownloadData(connUrl);
+            }
+            catch
+            {
+                MessageBox.Show("获取打印数据出错，请重试!", "提醒");
+                return;
+            }
             FileStream fileStream = new FileStream(localFileName, FileMode.OpenOrCreate);
             fileStream.Write(myDataBuffer, 0, myDataBuffer.Length);
             fileStream.Flush();
@@ -1086,9 +1106,15 @@ namespace FalseToothWebBrowser
                         pd = new PrintDocument();
                         printerName = pd.PrinterSettings.PrinterName;
                         SetDefaultPrinter(printer);
-                        excel.Visible = true;
-                        workbook.Worksheets.PrintPreview(System.Type.Missing);
-                        SetDefaultPrinter(printerName);
+                        try
+                        {
+                            excel.Visible = true;
+                            workbook.Worksheets.PrintPreview(System.Type.Missing);
+                        }
+                        finally
+                        {
+                            SetDefaultPrinter(printerName);
+                        }
                         pd = null;
                     }
                 }
@@ -1099,6 +1125,7 @@ namespace FalseToothWebBrowser
                 catch (Exception ex)
                 {
                     System.Console.WriteLine(ex.StackTrace);
+                    MessageBox.Show("打印出错：" + ex.Message, "提醒");
                 }
                 finally
                 {
@@ -1146,9 +1173,15 @@ namespace FalseToothWebBrowser
                         pd = new PrintDocument();
                         printerName = pd.PrinterSettings.PrinterName;
                         SetDefaultPrinter(printer);
-                        excel.Visible = true;
-                        book.Worksheets.PrintPreview(Type.Missing);
-                        SetDefaultPrinter(printerName);
+                        try
+                        {
+                            excel.Visible = true;
+                            book.Worksheets.PrintPreview(Type.Missing);
+                        }
+                        finally
+                        {
+                            SetDefaultPrinter(printerName);
+                        }
                         pd = null;
                     }
 
@@ -1160,6 +1193,7 @@ namespace FalseToothWebBrowser
                 catch (Exception ex)
                 {
                     System.Console.WriteLine(ex.StackTrace);
+                    MessageBox.Show("打印出错：" + ex.Message, "提醒");
                 }
                 finally
                 {

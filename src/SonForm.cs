@@ -61,6 +61,7 @@ namespace FalseToothWebBrowser
         private void webBroswer_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
             this.Text = webBroswer.Document.Title;
+            webBroswer.Document.Window.Unload += new HtmlElementEventHandler(webBroswer_Unload);
 
             HtmlElement printCardBut = webBroswer.Document.GetElementById("printCardBut");
             if (printCardBut != null)
@@ -177,6 +178,19 @@ namespace FalseToothWebBrowser
                 labelButAdded = false;
             }
 
+        }
+
+        //页面卸载后，下一个页面的按钮要重新添加事件
+        private void webBroswer_Unload(object sender, HtmlElementEventArgs e)
+        {
+            printCardAdded = false;
+            printBatchCardAdded = false;
+            printCoalescentAdded = false;
+            printWorkFormAdded = false;
+            printWorkScheduleAdded = false;
+            printBarCodeAdded = false;
+            batchButAdded = false;
+            labelButAdded = false;
         }
 
         //批量打印质保卡按钮
@@ -407,7 +421,12 @@ namespace FalseToothWebBrowser
         {
             object[] args = (object[])temp;
             String reStr = (string)args[0];
-            string[] ary = reStr.Split('-');
+            string[] ary = (reStr ?? "").Split('-');
+            if (ary.Length < 2)
+            {
+                MessageBox.Show("请先选择要打印的记录！", "提醒");
+                return;
+            }
             string billId = ary[0];
             string userId = ary[1];
             String printType = (string)args[1];
@@ -444,7 +463,12 @@ namespace FalseToothWebBrowser
         {
             object[] args = (object[])temp;
             String reStr = (string)args[0];
-            string[] ary = reStr.Split('-');
+            string[] ary = (reStr ?? "").Split('-');
+            if (ary.Length < 2)
+            {
+                MessageBox.Show("请先选择要打印的记录！", "提醒");
+                return;
+            }
             string billIds = ary[0];
             string userId = ary[1];
             String printType = (string)args[1];
@@ -482,7 +506,12 @@ namespace FalseToothWebBrowser
         {
             object[] args = (object[])temp;
             String reStr = (string)args[0];
-            string[] ary = reStr.Split('-');
+            string[] ary = (reStr ?? "").Split('-');
+            if (ary.Length < 2)
+            {
+                MessageBox.Show("请先选择要打印的记录！", "提醒");
+                return;
+            }
             string billId = ary[0];
             string formType = ary[1];
             String printType = (string)args[1];
@@ -507,7 +536,16 @@ namespace FalseToothWebBrowser
         private void excelPrint(string connUrl, string printType, string printer)
         {
             String localFileName = Application.StartupPath+"/" + DateTime.Now.Ticks + ".xls";
-            byte[] buffer = new WebClient().DownloadData(connUrl);
+            byte[] buffer;
+            try
+            {
+                buffer = new WebClient().DownloadData(connUrl);
+            }
+            catch
+            {
+                MessageBox.Show("获取打印数据出错，请重试!", "提醒");
+                return;
+            }
             FileStream fs = new FileStream(localFileName, FileMode.OpenOrCreate);
             fs.Write(buffer, 0, buffer.Length);
             fs.Flush();
@@ -530,9 +568,15 @@ namespace FalseToothWebBrowser
                         PrintDocument pd = new PrintDocument();
                         String oldPrinter = pd.PrinterSettings.PrinterName;
                         SetDefaultPrinter(printer);
-                        excel.Visible = true;
-                        wb.Worksheets.PrintPreview(Type.Missing);
-                        SetDefaultPrinter(oldPrinter);
+                        try
+                        {
+                            excel.Visible = true;
+                            wb.Worksheets.PrintPreview(Type.Missing);
+                        }
+                        finally
+                        {
+                            SetDefaultPrinter(oldPrinter);
+                        }
                         pd = null;
                     }
 
@@ -546,6 +590,7 @@ namespace FalseToothWebBrowser
                 catch (Exception e)
                 {
                     Console.WriteLine(e.StackTrace);
+                    MessageBox.Show("打印出错：" + e.Message, "提醒");
                     
                 }
                 finally
@@ -625,9 +670,15 @@ namespace FalseToothWebBrowser
                         PrintDocument pd = new PrintDocument();
                         String oldPrinter = pd.PrinterSettings.PrinterName;
                         SetDefaultPrinter(printer);
-                        excel.Visible = true;
-                        wb.Worksheets.PrintPreview(Type.Missing);
-                        SetDefaultPrinter(oldPrinter);
+                        try
+                        {
+                            excel.Visible = true;
+                            wb.Worksheets.PrintPreview(Type.Missing);
+                        }
+                        finally
+                        {
+                            SetDefaultPrinter(oldPrinter);
+                        }
                         pd = null;
                     }
                 }
@@ -639,6 +690,7 @@ namespace FalseToothWebBrowser
                 catch (Exception e)
                 {
                     Console.WriteLine(e.StackTrace);
+                    MessageBox.Show("打印出错：" + e.Message, "提醒");
 
                 }
                 finally
@@ -678,7 +730,15 @@ namespace FalseToothWebBrowser
             else
             {
                 XmlDocument doc = new XmlDocument();
-                doc.LoadXml(returnValue);
+                try
+                {
+                    doc.LoadXml(returnValue);
+                }
+                catch
+                {
+                    MessageBox.Show("获取质保卡数据出错，请重试!", "提醒");
+                    return;
+                }
 
                 BatchCardPrintForm cpf = new BatchCardPrintForm(doc);
                 cpf.ShowDialog();
@@ -689,9 +749,15 @@ namespace FalseToothWebBrowser
         //设定窗口尺寸
         private  void setSize(SonForm form,string url)
         {
+            //地址可能含有几个键（如报表和它的统计图），取最长的那个
+            String longest = "";
             foreach (String key in MainForm.sizeMap.Keys)
             {
-                if (url.IndexOf(key) > 0)
+                if (url.IndexOf(key) > 0 && key.Length > longest.Length) longest = key;
+            }
+            foreach (String key in MainForm.sizeMap.Keys)
+            {
+                if (url.IndexOf(key) > 0 && key == longest)
                 {
                     SizeObject so = (SizeObject)MainForm.sizeMap[key];
                     form.Width = so.width;

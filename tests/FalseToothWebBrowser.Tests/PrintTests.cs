@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -76,6 +77,31 @@ namespace FalseToothWebBrowser.Tests
         {
             Assert.Equal("595 x 841", Pdf.PageSize(Print("CardPDF", "tooth_card")));
             Assert.Equal("420 x 594", Pdf.PageSize(Print("CardPDF", "A5")));
+        }
+
+        // A spreadsheet job's worker as a page button starts it: the page's value, print type, server, printer.
+        private static void Spreadsheet(Form form, string worker, string value, string url)
+        {
+            using (form)
+            {
+                form.GetType().GetMethod(worker, BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form, new object[] { new object[] { value, "3", url, "CardPDF" } });
+            }
+        }
+
+        [Fact]
+        public void ASpreadsheetThatCannotBeFetchedOrHasNoRecordIsReported()
+        {
+            Erp erp = new Erp();
+            erp.Dispose();
+            using (Ui.Answer(said))
+            {
+                Spreadsheet(new MainForm(), "labelPrint", "12", erp.Url);
+                Spreadsheet(new SonForm(), "labelPrint", "12", erp.Url);
+                Spreadsheet(new SonForm(), "workFormPrint", "", erp.Url);
+                Spreadsheet(new SonForm(), "barFormPrint", "12", erp.Url);
+            }
+            Assert.Equal(new[] { "获取打印数据出错，请重试!", "获取打印数据出错，请重试!", "请先选择要打印的记录！", "请先选择要打印的记录！" }, said);
         }
 
         [Fact]
