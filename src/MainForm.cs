@@ -368,7 +368,7 @@ namespace FalseToothWebBrowser
             }
             foreach (string con in sizeMap.Keys)
             {
-                if (url.IndexOf(con) > 0 && con == longest)
+                if (con == longest)
                 {
                     SizeObject so = (SizeObject)sizeMap[con];
                     form.Width = so.width;

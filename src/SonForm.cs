@@ -757,7 +757,7 @@ namespace FalseToothWebBrowser
             }
             foreach (String key in MainForm.sizeMap.Keys)
             {
-                if (url.IndexOf(key) > 0 && key == longest)
+                if (key == longest)
                 {
                     SizeObject so = (SizeObject)MainForm.sizeMap[key];
                     form.Width = so.width;
